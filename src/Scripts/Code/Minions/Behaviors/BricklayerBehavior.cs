@@ -1,0 +1,11 @@
+using Highbrow;
+using Highbrow.Gui;
+using UnityEngine;
+
+public enum BricklayerCondition
+{
+	None,
+	AboveGroundLevel,
+	GroundLevel,
+	BelowGroundLevel,
+}

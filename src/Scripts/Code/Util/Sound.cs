@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Sounds
+{
+	public string SoundName;
+	public AudioClip File;
+}
