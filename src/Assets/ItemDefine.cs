@@ -23,7 +23,7 @@ public class ItemDefine
     
     public enum ItemType
     {
-        Weapon,
+        Waffe,
         Werkzeug,
         Vehicle,
         Construct,
@@ -31,6 +31,7 @@ public class ItemDefine
         Crafting,
         Fuel,
         Essen,
+        Armor,
         None
     }
     public string ItemName;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChunkBlock : MonoBehaviour
+{
+	public Chunk myChunk;
+}

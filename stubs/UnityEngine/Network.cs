@@ -1,0 +1,69 @@
+// Stand-in for the Unity engine: the legacy networking. No server exists here; hosts are listed as a master
+// server would list them, a connection is made at once, sent RPCs are written to the log, and the host
+// can deliver an incoming RPC as a server's message would arrive.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum RPCMode { Server, Others, All, OthersBuffered, AllBuffered }
+	public enum NetworkConnectionError { NoError = 0 }
+
+	[AttributeUsage(AttributeTargets.Method)]
+	public sealed class RPCAttribute : Attribute { }
+
+	public struct NetworkPlayer
+	{
+		public string ipAddress { get { return "127.0.0.1"; } }
+	}
+
+	public class HostData
+	{
+		public string gameType, gameName, comment;
+		public int connectedPlayers, playerLimit, port;
+		public string[] ip;
+	}
+
+	public static class Network
+	{
+		public static bool isClient { get; private set; }
+		public static NetworkPlayer player { get { return new NetworkPlayer(); } }
+		public static NetworkConnectionError Connect(HostData host)
+		{
+			isClient = true;
+			Host.SendAll("OnConnectedToServer");
+			return NetworkConnectionError.NoError;
+		}
+		public static void Disconnect() { isClient = false; }
+	}
+
+	public static class MasterServer
+	{
+		static List<HostData> hosts = new List<HostData>(), received = new List<HostData>();
+		// Lists a host on this machine, as a server program would register itself.
+		public static void RegisterHost(string gameTypeName, string gameName, string comment)
+		{
+			hosts.Add(new HostData { gameType = gameTypeName, gameName = gameName, comment = comment, connectedPlayers = 1, playerLimit = 33, port = 25000, ip = new string[] { Network.player.ipAddress } });
+		}
+		public static void RequestHostList(string gameTypeName) { received = hosts.FindAll(h => h.gameType == gameTypeName); }
+		public static HostData[] PollHostList() { return received.ToArray(); }
+	}
+
+	public class NetworkView : Behaviour
+	{
+		public void RPC(string name, RPCMode mode, params object[] args)
+		{
+			Host.log.Add("RPC to " + mode + ": " + name + "(" + string.Join(", ", args) + ")");
+		}
+
+		// Host API: an RPC arriving for this view's object, delivered to the [RPC] method of that name.
+		public void Receive(string name, params object[] args)
+		{
+			foreach (Component c in gameObject.components.ToArray())
+				foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (m.Name == name && m.IsDefined(typeof(RPCAttribute), true))
+						m.Invoke(c, args);
+		}
+	}
+}
