@@ -44,9 +44,13 @@ public static class Play
 		Language.LoadLanguage("english");
 		FM.SetOption("sight", "3");
 		if (!FM.HasSeedFile(name))
+		{
 			FM.SaveSeed(seed, name);
+			FM.SavePlayerPos(new Vector3(8.5f, 80, 8.5f), name);
+		}
 		FM.currentworldname = name;
 		Host.Load("game");
+		Host.Frame();
 		Until(() => PlayerIO.currentPlayerIO.Loaded && Player.GetComponent<CharacterController>().isGrounded);
 		return PlayerIO.currentPlayerIO;
 	}
@@ -60,6 +64,39 @@ public static class Play
 	public static GameObject Player { get { return GameObject.Find("PlayerObj"); } }
 	public static bool Shows(string text) { return Host.Widgets.Any(w => w.text == text); }
 	public static string Text(int field) { return Host.Widgets.Where(w => w.kind == "textfield").ElementAt(field).text; }
+
+	// Turns the player and its camera so that the cross-hair is on this point.
+	public static void Aim(Vector3 point)
+	{
+		Transform camera = Camera.main.transform;
+		Vector3 d = point - camera.position;
+		Player.transform.eulerAngles = new Vector3(0, (float)(Math.Atan2(d.x, d.z) * 180 / Math.PI), 0);
+		camera.localEulerAngles = new Vector3((float)(-Math.Atan2(d.y, Math.Sqrt(d.x * d.x + d.z * d.z)) * 180 / Math.PI), 0, 0);
+	}
+
+	// The middle of the highest block of the column this far from the player.
+	public static Vector3 Top(float dx = 0, float dz = 0)
+	{
+		Vector3 p = Player.transform.position + new Vector3(dx, 0, dz);
+		p = new Vector3(Mathf.FloorToInt(p.x) + 0.5f, 63.5f, Mathf.FloorToInt(p.z) + 0.5f);
+		while (Block(p) == 0)
+			p.y--;
+		return p;
+	}
+
+	public static Chunk ChunkAt(Vector3 p)
+	{
+		return Chunk.chunks.First(c => c.transform.position.x <= p.x && p.x < c.transform.position.x + 16 && c.transform.position.z <= p.z && p.z < c.transform.position.z + 16);
+	}
+	public static byte Block(Vector3 p) { return ChunkAt(p).GetByte(p); }
+
+	public static void HoldMouse(int button, float seconds)
+	{
+		Host.Hold(KeyCode.Mouse0 + button);
+		Host.Run(seconds);
+		Host.Release(KeyCode.Mouse0 + button);
+		Host.Frame();
+	}
 
 	public static void Key(KeyCode key)
 	{
