@@ -38,4 +38,89 @@ public class BlockTests
 		DroppedItem drop = Drops().Single();
 		Assert.Equal(2, drop.ItemInfo.ItemId);
 	}
+
+	[Fact]
+	public void ToolsBreakFasterOrChangeTheBlockAndBedrockStays()
+	{
+		PlayerIO io = Play.World();
+		Vector3 block = Play.Top(-1, 0);
+		Chunk chunk = Play.ChunkAt(block);
+		io.AddItemToInventory(260, 1);
+		io.AddItemToInventory(257, 1);
+		Play.Aim(block + Up);
+		Play.HoldMouse(0, 1.1f);
+		Assert.Equal(2, Play.Block(block));
+		Assert.Equal(3, Drops().Single().ItemInfo.ItemId);
+
+		chunk.SetBrick(1, block);
+		Play.Key(KeyCode.Alpha3);
+		Play.HoldMouse(0, 1.1f);
+		Assert.Equal(1, Play.Block(block));
+		Play.Key(KeyCode.Alpha2);
+		Play.HoldMouse(0, 1.1f);
+		Assert.Equal(0, Play.Block(block));
+
+		block.y--;
+		chunk.SetBrick(16, block);
+		Play.HoldMouse(0, 3);
+		Assert.Equal(16, Play.Block(block));
+	}
+
+	[Fact]
+	public void BreakingGrassTakesItsGrassAndTheSpecialBlockOnTop()
+	{
+		Play.NewFolder();
+		FM.SetOption("Show-Gras-Mode", "1");
+		Play.World(newFolder: false);
+		Vector3 grass = Play.Top(-2, 0);
+		Play.ChunkAt(grass).SetBrick(0, Play.Top(-1, 0));
+		string name = "Grass " + (grass.x - 0.5f) + " " + (grass.y - 0.5f) + " " + (grass.z - 0.5f);
+		Assert.NotNull(GameObject.Find(name));
+		Play.ChunkAt(grass).SetBrick(13, grass + Vector3.up);
+		Host.Frame();
+		Play.Aim(grass + new Vector3(0.5f, 0, 0));
+		Play.HoldMouse(0, 1.1f);
+		Assert.Null(GameObject.Find(name));
+		Assert.Empty(Object.FindObjectsOfType<ItemChest>());
+		Assert.Equal(new[] { 2, 13 }, Drops().Select(d => d.ItemInfo.ItemId).OrderBy(i => i));
+	}
+
+	[Fact]
+	public void RightClickPlacesTheSelectedBlock()
+	{
+		PlayerIO io = Play.World();
+		io.AddItemToInventory(2, 5);
+		Vector3 ground = Play.Top(-2, 0);
+		Play.Aim(ground + Up);
+		Play.Key(KeyCode.Mouse1);
+		Assert.Equal(2, Play.Block(ground + Vector3.up));
+		Assert.Equal(4, io.Inventory[0].Amount);
+	}
+
+	[Fact]
+	public void DroppedItemsFallArePickedUpOrDespawn()
+	{
+		PlayerIO io = Play.World();
+		io.AddItemToInventory(2, 3);
+		Play.Key(KeyCode.Tab);
+		Assert.Equal(2, io.Inventory[0].Amount);
+		Host.Hold(KeyCode.LeftControl);
+		Play.Key(KeyCode.Tab);
+		Host.Release(KeyCode.LeftControl);
+		Assert.Equal(0, io.Inventory[0].ItemId);
+		Assert.Equal(new[] { 1, 2 }, Drops().Select(d => d.ItemInfo.Amount).OrderBy(a => a));
+		Host.Run(1);
+		Assert.All(Drops(), d => Assert.InRange(d.transform.position.y, Play.Player.transform.position.y - 1, Play.Player.transform.position.y - 0.6f));
+		Host.Run(1.5f);
+		Assert.Empty(Drops());
+		Assert.Equal(3, io.Inventory[0].Amount);
+		Assert.Contains("one shot Pick up at volume 1 (FirstPersonCharacter)", Host.sounds);
+
+		io.DropItem(2, 1, 0, null, Play.Top(-5, 0) + Vector3.up);
+		Host.Run(5);
+		Assert.Single(Drops());
+		Time.deltaTime = 1;
+		Host.Run(600);
+		Assert.Empty(Drops());
+	}
 }

@@ -21,6 +21,7 @@ public static class Play
 		Language.isLoaded = false;
 		Network.Disconnect();
 		Screen.SetResolution(1280, 720, false);
+		Time.deltaTime = 0.05f;
 		Host.log.Clear();
 		Host.sounds.Clear();
 		return dir;

@@ -1140,11 +1140,13 @@ public class PlayerIO : MonoBehaviour {
                 if (Inventory[i].ItemId == itemid) {
                     if (Inventory[i].Amount > amount) {
                         Inventory[i].Amount -= amount;
+                        break;
                     } else if (Inventory[i].Amount == amount) {
                         Inventory[i].Amount = 0;
                         Inventory[i].ItemId = 0;
                         Inventory[i].AktuellerZustand = 0;
                         Inventory[i].parameter = new string[] { };
+                        break;
                     } else if (Inventory[i].Amount < amount) {
                         amount -= Inventory[i].Amount;
                         Inventory[i].Amount = 0;

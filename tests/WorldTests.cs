@@ -1,0 +1,144 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+	static DayAndNight Clock { get { return GameObject.Find("DayAndNightController").GetComponent<DayAndNight>(); } }
+
+	[Fact]
+	public void TheWorldIsSavedOnTheWayToTheMenuAndLoadedAgain()
+	{
+		PlayerIO io = Play.World();
+		Assert.Equal(5, Clock.Stunden);
+		Vector3 block = Play.Top(-1, 0);
+		Play.Aim(block + new Vector3(0, 0.5f, 0));
+		Play.HoldMouse(0, 1.1f);
+		Play.Player.transform.position += new Vector3(-3, 0, 0);
+		io.AddItemToInventory(4, 3);
+		File.Delete(FM.appdatapath + "/Worlds/Welt/Inventory.data");
+		Host.Run(10);
+		Vector3 position = Play.Player.transform.position;
+		Play.Key(KeyCode.Escape);
+		Assert.True(Play.Shows("Close menu"));
+		Host.Click("Close menu");
+		Assert.False(Play.Shows("Close menu"));
+		Play.Key(KeyCode.Escape);
+		Host.Click("Back to main menu");
+		Assert.Equal("menü", Host.scene);
+		Assert.StartsWith("6:", File.ReadAllText(FM.appdatapath + "/Worlds/Welt/time.WorldData"));
+
+		Host.Click("Singleplayer");
+		Host.Click("Welt");
+		Host.Frame();
+		Play.Until(() => PlayerIO.currentPlayerIO.Loaded);
+		Assert.Equal(0, Play.Block(block));
+		Assert.True(PlayerIO.currentPlayerIO.InventoryHasItem(4, 3));
+		Assert.Equal(position.x, Play.Player.transform.position.x, 2);
+		Assert.Equal(6, Clock.Stunden);
+	}
+
+	[Fact]
+	public void EscapeMenuQuitsSavingTheInventory()
+	{
+		PlayerIO io = Play.World();
+		io.AddItemToInventory(4, 7);
+		File.Delete(FM.appdatapath + "/Worlds/Welt/Inventory.data");
+		Play.Key(KeyCode.Escape);
+		Host.Click("Quit game");
+		Assert.True(Host.quit);
+		Assert.Equal("4|7|0", File.ReadAllLines(FM.appdatapath + "/Worlds/Welt/Inventory.data")[0]);
+	}
+
+	[Fact]
+	public void DayTurnsTheLightAndBirdsSingWhilePlaying()
+	{
+		Play.NewFolder();
+		FM.SetOption("sound", "40");
+		Play.World(newFolder: false);
+		Transform sun = GameObject.Find("Licht").transform;
+		Host.sounds.Clear();
+		float minutes = Clock.Stunden * 60 + Clock.Minuten;
+		Host.Run(7);
+		Assert.Contains("one shot Bird 1 at volume 0.4 (AmbientSound)", Host.sounds);
+		Assert.InRange(Clock.Stunden * 60 + Clock.Minuten - minutes, 6.9f, 7.1f);
+		Clock.Stunden = 11;
+		Clock.Minuten = 59.99f;
+		Host.Frame();
+		Assert.Equal(12, Clock.Stunden);
+		Assert.Equal(90, sun.eulerAngles.x, 0);
+	}
+
+	[Fact]
+	public void F12TakesScreenshotsAndTheFpsAreShown()
+	{
+		Play.World();
+		Play.Key(KeyCode.F12);
+		Play.Key(KeyCode.F12);
+		Assert.True(File.Exists(FM.appdatapath + "/Screenshots/Screenshot 1.png"));
+		Assert.True(Play.Shows("FPS: 19"));
+	}
+
+	[Fact]
+	public void AnimalsTakeHitsHopAwayAndDropTheirMeat()
+	{
+		PlayerIO io = Play.World();
+		GameObject bunny = GameObject.Find("Hase");
+		bunny.transform.position = Play.Top(-2, 0) + new Vector3(0, 0.8f, 0);
+		Host.Frame();
+		Play.Aim(bunny.transform.position);
+		Play.Key(KeyCode.Mouse0);
+		Assert.Equal(4, bunny.GetComponent<Entity>().Leben);
+		Vector3 hit = bunny.transform.position;
+		Host.Run(0.5f);
+		Assert.True(Vector3.Distance(hit, bunny.transform.position) > 1);
+
+		io.AddItemToInventory(258, 1);
+		bunny.transform.position = hit;
+		Host.Frame();
+		Play.Aim(bunny.transform.position);
+		Play.Key(KeyCode.Mouse0);
+		Assert.Null(GameObject.Find("Hase"));
+		Assert.Equal(259, Object.FindObjectsOfType<DroppedItem>().Single().ItemInfo.ItemId);
+	}
+
+	[Fact]
+	public void AClientJoinsAndSendsItsInventoryToTheServer()
+	{
+		Play.Menu();
+		MasterServer.RegisterHost("GoB-Server", "Server", string.Empty);
+		MasterServer.RequestHostList("GoB-Server");
+		Network.Connect(MasterServer.PollHostList()[0]);
+		Host.Run(0.2f);
+		Assert.Contains("RPC to Server: SubmitMessage(Player, hat den Server betreten!)", Host.log);
+		Assert.Contains("RPC to Server: GetInventory(Player)", Host.log);
+		Assert.Contains(Host.log, l => l.StartsWith("RPC to Server: RequestChunk(Chunk "));
+
+		PlayerIO io = PlayerIO.currentPlayerIO;
+		io.GetComponent<NetworkView>().Receive("SetInventorySlot", "Player", 3, 2, 10);
+		Assert.Equal(10, io.Inventory[3].Amount);
+		io.AddItemToInventory(2, 1);
+		Assert.Contains("RPC to Server: SetInventorySlot(Player, 3, 2, 11)", Host.log);
+
+		Chunk chunk = Chunk.chunks[0];
+		chunk.GetComponent<NetworkView>().Receive("SetChunkMap", string.Join("\n", Enumerable.Repeat("1", 16 * 64 * 16)));
+		Host.Frame();
+		Assert.Equal(1, chunk.map[3, 63, 3]);
+	}
+
+	[Fact]
+	public void BlockDisplayStepsThroughTheBlockTextures()
+	{
+		Play.NewFolder();
+		Host.Load("blockdisplay");
+		Host.Frame();
+		Assert.True(Play.Shows("1"));
+		Host.Click("+");
+		Host.Click("+");
+		Host.Click("-");
+		Assert.True(Play.Shows("2"));
+		Material cube = GameObject.Find("Cube").GetComponent<MeshRenderer>().material;
+		Assert.Equal(new Vector2(0.0625f, 0.9375f), cube.GetTextureOffset("_MainTex"));
+	}
+}
