@@ -52,12 +52,14 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void DayTurnsTheLightAndBirdsSingWhilePlaying()
+	public void DayTurnsTheLightAndBirdsSingAsTheSettingsSay()
 	{
 		Play.NewFolder();
 		FM.SetOption("sound", "40");
+		FM.SetOption("shadow", "off");
 		Play.World(newFolder: false);
 		Transform sun = GameObject.Find("Licht").transform;
+		Assert.Equal(LightShadows.None, sun.GetComponent<Light>().shadows);
 		Host.sounds.Clear();
 		float minutes = Clock.Stunden * 60 + Clock.Minuten;
 		Host.Run(7);

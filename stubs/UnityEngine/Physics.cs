@@ -102,8 +102,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CollisionFlags { None = 0, Sides = 1, Below = 4 }
-
 	public class CharacterController : Collider
 	{
 		public Vector3 center;
@@ -117,16 +115,12 @@ namespace UnityEngine
 		}
 
 		// Moves, unless a wall stands in the way, and stops on the ground under it (stepping onto a block's height).
-		public CollisionFlags Move(Vector3 motion)
+		public void Move(Vector3 motion)
 		{
 			Vector3 pos = transform.position, flat = new Vector3(motion.x, 0, motion.z);
 			float foot = pos.y + center.y - height / 2;
-			CollisionFlags flags = CollisionFlags.None;
 			if (flat.magnitude > 0 && Physics.Raycast(new Vector3(pos.x, foot + Mathf.Min(1.1f, height), pos.z), flat, flat.magnitude + radius))
-			{
 				flat = Vector3.zero;
-				flags = CollisionFlags.Sides;
-			}
 			pos += flat;
 			isGrounded = false;
 			RaycastHit hit;
@@ -134,12 +128,10 @@ namespace UnityEngine
 			{
 				pos.y = hit.point.y + height / 2 - center.y;
 				isGrounded = true;
-				flags |= CollisionFlags.Below;
 			}
 			else
 				pos.y += motion.y;
 			transform.position = pos;
-			return flags;
 		}
 	}
 

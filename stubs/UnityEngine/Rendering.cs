@@ -81,15 +81,12 @@ namespace UnityEngine
 		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
 		public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
 		public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
-		public Vector2 GetTextureScale(string name) { Vector2 v; return scales.TryGetValue(name, out v) ? v : new Vector2(1, 1); }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0; }
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
-		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		int[] tris = new int[0];
 		public Bounds bounds;
@@ -106,16 +103,7 @@ namespace UnityEngine
 				}
 			bounds = b;
 		}
-		public void RecalculateNormals()
-		{
-			normals = new Vector3[vertices.Length];
-			for (int t = 0; t + 2 < tris.Length; t += 3)
-			{
-				Vector3 n = Vector3.Cross(vertices[tris[t + 1]] - vertices[tris[t]], vertices[tris[t + 2]] - vertices[tris[t]]).normalized;
-				for (int i = 0; i < 3; i++)
-					normals[tris[t + i]] = n;
-			}
-		}
+		public void RecalculateNormals() { }
 
 		// A unit cube about the origin, its faces wound to be seen from outside.
 		internal static Mesh Cube()
@@ -175,7 +163,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public LightShadows shadows = LightShadows.Soft;
-		public float intensity = 1;
 	}
 
 	public class ParticleSystem : Component
@@ -277,7 +264,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop;
 		void Played(string how, AudioClip c) { Host.sounds.Add(how + " " + (c == null ? "nothing" : c.name) + " at volume " + volume.ToString("0.##") + " (" + name + ")"); }
 		public void Play() { Played("play", clip); }
 		public void PlayDelayed(float delay) { Played("play", clip); }
