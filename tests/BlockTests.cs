@@ -21,7 +21,13 @@ public class BlockTests
 		Play.Until(() => PlayerIO.currentPlayerIO.Loaded);
 		Assert.Equal(29, Chunk.chunks.Count(c => c.map != null));
 		Play.Until(() => Play.Player.GetComponent<CharacterController>().isGrounded);
-		Assert.Equal(3, Play.Block(Play.Top()));
+		Vector3 top = Play.Top();
+		Assert.Equal(new byte[] { 3, 2, 2, 2, 1 }, Enumerable.Range(0, 5).Select(i => Play.Block(top - Vector3.up * i)));
+		Assert.Equal(16, Play.Block(new Vector3(top.x, 0.5f, top.z)));
+		Play.Player.transform.position += new Vector3(40, 0, 0);
+		Host.Run(1);
+		Assert.True(Chunk.chunks.Count > 29);
+		Assert.NotNull(GameObject.Find("Chunk 48 0"));
 	}
 
 	[Fact]
@@ -30,7 +36,13 @@ public class BlockTests
 		PlayerIO io = Play.World();
 		Vector3 grass = Play.Top(-1, 0);
 		Play.Aim(grass + Up);
-		Play.HoldMouse(0, 0.5f);
+		Host.Hold(KeyCode.Mouse0);
+		Host.Run(0.5f);
+		Texture Stage() { return io.SelectedBlock.GetComponent<Renderer>().material.mainTexture; }
+		Assert.Equal("Destroy stage 4", Stage().name);
+		Host.Release(KeyCode.Mouse0);
+		Host.Frame();
+		Assert.Equal("Destroy stage 0", Stage().name);
 		Assert.Equal(3, Play.Block(grass));
 		Play.HoldMouse(0, 1.2f);
 		Assert.Equal(0, Play.Block(grass));

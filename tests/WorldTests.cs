@@ -40,12 +40,14 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void EscapeMenuQuitsSavingTheInventory()
+	public void EscapeMenuPausesTheFireAndQuitsSavingTheInventory()
 	{
 		PlayerIO io = Play.World();
 		io.AddItemToInventory(4, 7);
 		File.Delete(FM.appdatapath + "/Worlds/Welt/Inventory.data");
+		Play.ChunkAt(Play.Top(-2, 0)).SetBrick(12, Play.Top(-2, 0) + Vector3.up);
 		Play.Key(KeyCode.Escape);
+		Assert.False(Object.FindObjectsOfType<ParticleSystem>().Single().isPlaying);
 		Host.Click("Quit game");
 		Assert.True(Host.quit);
 		Assert.Equal("4|7|0", File.ReadAllLines(FM.appdatapath + "/Worlds/Welt/Inventory.data")[0]);
@@ -93,8 +95,10 @@ public class WorldTests
 		Play.Key(KeyCode.Mouse0);
 		Assert.Equal(4, bunny.GetComponent<Entity>().Leben);
 		Vector3 hit = bunny.transform.position;
-		Host.Run(0.5f);
-		Assert.True(Vector3.Distance(hit, bunny.transform.position) > 1);
+		float highest = hit.y;
+		for (int i = 0; i < 10; i++, Host.Frame())
+			highest = Mathf.Max(highest, bunny.transform.position.y);
+		Assert.True(highest > hit.y + 0.2f && Vector3.Distance(hit, bunny.transform.position) > 1);
 
 		io.AddItemToInventory(258, 1);
 		bunny.transform.position = hit;

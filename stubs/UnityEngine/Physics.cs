@@ -119,6 +119,7 @@ namespace UnityEngine
 		{
 			Vector3 pos = transform.position, flat = new Vector3(motion.x, 0, motion.z);
 			float foot = pos.y + center.y - height / 2;
+			enabled = false;
 			if (flat.magnitude > 0 && Physics.Raycast(new Vector3(pos.x, foot + Mathf.Min(1.1f, height), pos.z), flat, flat.magnitude + radius))
 				flat = Vector3.zero;
 			pos += flat;
@@ -131,6 +132,7 @@ namespace UnityEngine
 			}
 			else
 				pos.y += motion.y;
+			enabled = true;
 			transform.position = pos;
 		}
 	}
