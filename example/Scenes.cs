@@ -102,28 +102,28 @@ public static class Scenes
 	{
 		Texture2D blocks = Blank("Block atlas", 512), itemTextures = Blank("Item atlas", 512);
 
-		GameObject droppedItem = Host.Prefab(GameObject.CreatePrimitive(PrimitiveType.Cube));
+		GameObject droppedItem = GameObject.CreatePrimitive(PrimitiveType.Cube);
 		droppedItem.name = "DroppedItem";
 		UnityEngine.Object.DestroyImmediate(droppedItem.GetComponent<BoxCollider>());
 		DroppedItem drop = droppedItem.AddComponent<DroppedItem>();
 		drop.BlockGrid = blocks;
 		drop.ItemGrid = itemTextures;
 
-		GameObject chunk = Host.Prefab(new GameObject("Chunk"));
+		GameObject chunk = new GameObject("Chunk");
 		chunk.AddComponent<Chunk>();
 		chunk.AddComponent<NetworkView>();
 		chunk.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = blocks };
 
-		GameObject fire = Host.Prefab(Cube("Feuerstelle", new Vector3(0, 0.2f, 0), new Vector3(0.8f, 0.4f, 0.8f)));
+		GameObject fire = Cube("Feuerstelle", new Vector3(0, 0.2f, 0), new Vector3(0.8f, 0.4f, 0.8f));
 		fire.AddComponent<ParticleSystem>();
-		GameObject workbench = Host.Prefab(Cube("Werkbank", new Vector3(0, 0.35f, 0), new Vector3(0.9f, 0.7f, 0.9f)));
-		GameObject chest = Host.Prefab(Cube("Truhe", new Vector3(0, 0.25f, 0), new Vector3(0.9f, 0.5f, 0.9f)));
+		GameObject workbench = Cube("Werkbank", new Vector3(0, 0.35f, 0), new Vector3(0.9f, 0.7f, 0.9f));
+		GameObject chest = Cube("Truhe", new Vector3(0, 0.25f, 0), new Vector3(0.9f, 0.5f, 0.9f));
 		ItemChest itemChest = chest.AddComponent<ItemChest>();
 		itemChest.ItemDropPref = droppedItem;
 		itemChest.slots = new ChestSlotDefine[4];
 		for (int i = 0; i < 4; i++)
 			itemChest.slots[i] = new ChestSlotDefine { ItemPos = Child(chest, "Slot " + i, new Vector3(i % 2 * 0.4f - 0.2f, 0.5f, i / 2 * 0.4f - 0.2f)).transform, ItemInSlot = new ItemStack() };
-		GameObject sign = Host.Prefab(Cube("Schild", new Vector3(0, 0.5f, 0), new Vector3(0.8f, 0.6f, 0.1f)));
+		GameObject sign = Cube("Schild", new Vector3(0, 0.5f, 0), new Vector3(0.8f, 0.6f, 0.1f));
 		Sign signScript = sign.AddComponent<Sign>();
 		signScript.SignFrontMesh = Child(sign, "Front", new Vector3(0, 0.5f, -0.06f)).AddComponent<TextMesh>();
 		signScript.SignBackMesh = Child(sign, "Back", new Vector3(0, 0.5f, 0.06f)).AddComponent<TextMesh>();
@@ -135,10 +135,12 @@ public static class Scenes
 			new SpecialBlocksDefine { blockid = 13, SpecialObject = chest, offset = middle, isChest = true },
 			new SpecialBlocksDefine { blockid = 14, SpecialObject = workbench, offset = middle },
 			new SpecialBlocksDefine { blockid = 15, SpecialObject = sign, offset = middle, isSign = true } };
-		specialBlocks.Grass2D = Host.Prefab(new GameObject("Grass2D"));
+		specialBlocks.Grass2D = new GameObject("Grass2D");
 		specialBlocks.Grass2D.AddComponent<MeshRenderer>();
-		specialBlocks.Grass3D = Host.Prefab(new GameObject("Grass3D"));
+		specialBlocks.Grass3D = new GameObject("Grass3D");
 		specialBlocks.Grass3D.AddComponent<MeshRenderer>();
+		foreach (GameObject prefab in new[] { droppedItem, chunk, fire, workbench, chest, sign, specialBlocks.Grass2D, specialBlocks.Grass3D })
+			Host.Prefab(prefab);
 
 		GameObject player = new GameObject("PlayerObj");
 		player.AddComponent<FirstPersonController>();

@@ -12,8 +12,6 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { normal.background = other.normal.background; }
 	}
 
 	public sealed class GUILayoutOption

@@ -81,9 +81,10 @@ namespace UnityEngine
 				MonoBehaviour[] starting = pendingStart.ToArray();
 				pendingStart.Clear();
 				foreach (MonoBehaviour b in starting)
-					if (b.destroyed) { }
-					else if (b.gameObject.activeInHierarchy) Send(b, "Start");
-					else later.Add(b);
+					if (!b.destroyed && b.gameObject.activeInHierarchy)
+						Send(b, "Start");
+					else if (!b.destroyed)
+						later.Add(b);
 			}
 			pendingStart.AddRange(later);
 			foreach (MonoBehaviour b in behaviours.ToArray())
