@@ -17,10 +17,9 @@ namespace UnityEngine
 		// The distance along the ray to this collider's surface, and the surface's normal there.
 		internal abstract bool Hit(Ray ray, float maxDistance, out float distance, out Vector3 normal);
 
-		// A box in this object's space: the entry along a ray, none when the ray starts inside.
-		internal bool HitBox(Ray ray, Vector3 min, Vector3 max, float maxDistance, out float distance, out Vector3 normal, Func<Vector3, Vector3> toLocal, Func<Vector3, Vector3> dirToLocal, Func<Vector3, Vector3> normalToWorld)
+		// An axis-aligned box against a ray from o along d: the entry and its face's normal, none when the ray starts inside.
+		internal static bool HitBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, float maxDistance, out float distance, out Vector3 normal)
 		{
-			Vector3 o = toLocal(ray.origin), d = dirToLocal(ray.direction);
 			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
 			int axis = -1;
 			distance = 0;
@@ -39,10 +38,8 @@ namespace UnityEngine
 			}
 			if (axis < 0 || enter > exit || enter <= 0 || enter > maxDistance)
 				return false;
-			Vector3 n = Vector3.zero;
-			n[axis] = d[axis] > 0 ? -1 : 1;
+			normal[axis] = d[axis] > 0 ? -1 : 1;
 			distance = enter;
-			normal = normalToWorld(n).normalized;
 			return true;
 		}
 	}
@@ -53,8 +50,10 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 		internal override bool Hit(Ray ray, float maxDistance, out float distance, out Vector3 normal)
 		{
-			return HitBox(ray, center - size / 2, center + size / 2, maxDistance, out distance, out normal,
-				transform.InverseTransformPoint, d => transform.InverseTransformPoint(transform.position + d), transform.TransformDirection);
+			Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(transform.position + ray.direction);
+			bool hit = HitBox(o, d, center - size / 2, center + size / 2, maxDistance, out distance, out normal);
+			normal = transform.TransformDirection(normal);
+			return hit;
 		}
 	}
 
@@ -72,7 +71,7 @@ namespace UnityEngine
 			float unused;
 			Vector3 n;
 			bool inside = o.x >= b.min.x && o.x <= b.max.x && o.y >= b.min.y && o.y <= b.max.y && o.z >= b.min.z && o.z <= b.max.z;
-			if (!inside && !HitBox(new Ray { origin = o, direction = d }, b.min, b.max, maxDistance, out unused, out n, p => p, p => p, p => p))
+			if (!inside && !HitBox(o, d, b.min, b.max, maxDistance, out unused, out n))
 				return false;
 			Vector3[] v = sharedMesh.vertices;
 			int[] tris = sharedMesh.triangles;
@@ -111,7 +110,7 @@ namespace UnityEngine
 		internal override bool Hit(Ray ray, float maxDistance, out float distance, out Vector3 normal)
 		{
 			Vector3 c = transform.position + center, half = new Vector3(radius, height / 2, radius);
-			return HitBox(ray, c - half, c + half, maxDistance, out distance, out normal, p => p, p => p, p => p);
+			return HitBox(ray.origin, ray.direction, c - half, c + half, maxDistance, out distance, out normal);
 		}
 
 		// Moves, unless a wall stands in the way, and stops on the ground under it (stepping onto a block's height).
