@@ -108,14 +108,20 @@ public class Chunk : MonoBehaviour
 		}
 	}
 
-	private bool IsSolid(int x, int y, int z, bool[] special)
+	private bool Inside(int x, int y, int z)
 	{
 		int w = World.currentworld.chunkWidth;
-		if (x < 0 || y < 0 || z < 0 || x >= w || z >= w || y >= World.currentworld.chunkHeight)
-		{
-			return false;
-		}
-		return map[x, y, z] != 0 && !special[map[x, y, z]];
+		return x >= 0 && z >= 0 && y >= 0 && x < w && z < w && y < World.currentworld.chunkHeight;
+	}
+
+	private int Index(int x, int y, int z)
+	{
+		return x + World.currentworld.chunkWidth * (y + World.currentworld.chunkHeight * z);
+	}
+
+	private bool IsSolid(int x, int y, int z, bool[] special)
+	{
+		return Inside(x, y, z) && map[x, y, z] != 0 && !special[map[x, y, z]];
 	}
 
 	// The faces between solid blocks and air, seen from the air, with the block's place on the atlas.
@@ -181,7 +187,7 @@ public class Chunk : MonoBehaviour
 		GameObject block = (GameObject)Instantiate(SpecialBlocks.GetSpecialBlock(id), pos, Quaternion.identity);
 		block.transform.parent = transform;
 		block.AddComponent<ChunkBlock>().myChunk = this;
-		specialObjects[x + World.currentworld.chunkWidth * (y + World.currentworld.chunkHeight * z)] = block;
+		specialObjects[Index(x, y, z)] = block;
 	}
 
 	private bool ToLocal(Vector3 worldPosition, out int x, out int y, out int z)
@@ -189,8 +195,7 @@ public class Chunk : MonoBehaviour
 		x = Mathf.FloorToInt(worldPosition.x - transform.position.x);
 		y = Mathf.FloorToInt(worldPosition.y - transform.position.y);
 		z = Mathf.FloorToInt(worldPosition.z - transform.position.z);
-		int w = World.currentworld.chunkWidth;
-		return map != null && x >= 0 && z >= 0 && y >= 0 && x < w && z < w && y < World.currentworld.chunkHeight;
+		return map != null && Inside(x, y, z);
 	}
 
 	// The block at a world position (y already divided by brickHeight); 0 outside this chunk.
@@ -211,7 +216,7 @@ public class Chunk : MonoBehaviour
 		{
 			return false;
 		}
-		int index = x + World.currentworld.chunkWidth * (y + World.currentworld.chunkHeight * z);
+		int index = Index(x, y, z);
 		GameObject special;
 		if (specialObjects.TryGetValue(index, out special))
 		{
