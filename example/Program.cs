@@ -14,6 +14,7 @@ static class Program
 		Directory.SetCurrentDirectory(AppContext.BaseDirectory);
 		FM.appdatapath = AppContext.BaseDirectory;
 		Scenes.Register();
+		new GameServer("Block World", "Flat ground on this machine");
 		Host.Load(args.Length > 0 ? args[0] : "menü");
 		Host.Frame();
 		Print();

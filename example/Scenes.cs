@@ -52,6 +52,7 @@ public static class Scenes
 	static void BlockDisplay()
 	{
 		GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		cube.GetComponent<MeshRenderer>().material.mainTexture = Blank("Block atlas", 512);
 		new GameObject("Blockdisplay").AddComponent<blockdisplay>().cube = cube;
 	}
 

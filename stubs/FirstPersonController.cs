@@ -1,5 +1,6 @@
 // Stand-in for the first-person controller of Unity's Standard Assets, which the game scene puts on PlayerObj:
-// gravity and the Horizontal/Vertical axes move its CharacterController, Mouse X turns it, Mouse Y its camera.
+// gravity and the Horizontal/Vertical axes move its CharacterController, Mouse X turns it, Mouse Y its camera,
+// scaled by the saved mouse sensitivity (the default 3 turns as far as the axes say).
 using UnityEngine;
 
 namespace UnityStandardAssets.Characters.FirstPerson
@@ -9,6 +10,12 @@ namespace UnityStandardAssets.Characters.FirstPerson
 	{
 		public float walkSpeed = 5, gravity = 20, sensitivity = 1;
 		float fallSpeed;
+
+		void Start()
+		{
+			string saved = FM.GetOption("mouse_sensitivity");
+			sensitivity = (saved == "" ? 3 : float.Parse(saved)) / 3;
+		}
 
 		void Update()
 		{

@@ -85,6 +85,18 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void TheMouseTurnsTheViewByTheSavedSensitivity()
+	{
+		Play.NewFolder();
+		FM.SetOption("mouse_sensitivity", "6");
+		Play.World(newFolder: false);
+		float yaw = Play.Player.transform.eulerAngles.y;
+		Host.Look(45, 0);
+		Host.Frame();
+		Assert.Equal(yaw + 90, Play.Player.transform.eulerAngles.y, 2);
+	}
+
+	[Fact]
 	public void AnimalsTakeHitsHopAwayAndDropTheirMeat()
 	{
 		PlayerIO io = Play.World();
@@ -109,28 +121,31 @@ public class WorldTests
 		Assert.Equal(259, Object.FindObjectsOfType<DroppedItem>().Single().ItemInfo.ItemId);
 	}
 
-	[Fact]
-	public void AClientJoinsAndSendsItsInventoryToTheServer()
+	static PlayerIO Join()
 	{
 		Play.Menu();
-		MasterServer.RegisterHost("GoB-Server", "Server", string.Empty);
+		FM.SetOption("sight", "3");
 		MasterServer.RequestHostList("GoB-Server");
-		Network.Connect(MasterServer.PollHostList()[0]);
-		Host.Run(0.2f);
-		Assert.Contains("RPC to Server: SubmitMessage(Player, hat den Server betreten!)", Host.log);
-		Assert.Contains("RPC to Server: GetInventory(Player)", Host.log);
-		Assert.Contains(Host.log, l => l.StartsWith("RPC to Server: RequestChunk(Chunk "));
+		Network.Connect(MasterServer.PollHostList().Last());
+		Host.Run(0.1f);
+		Play.Until(() => PlayerIO.currentPlayerIO.Loaded && Play.Player.GetComponent<CharacterController>().isGrounded);
+		return PlayerIO.currentPlayerIO;
+	}
 
-		PlayerIO io = PlayerIO.currentPlayerIO;
-		io.GetComponent<NetworkView>().Receive("SetInventorySlot", "Player", 3, 2, 10);
-		Assert.Equal(10, io.Inventory[3].Amount);
-		io.AddItemToInventory(2, 1);
-		Assert.Contains("RPC to Server: SetInventorySlot(Player, 3, 2, 11)", Host.log);
+	[Fact]
+	public void AClientPlaysOnTheServersGroundAndGetsItsInventoryBack()
+	{
+		new GameServer("Server", string.Empty);
+		Join().AddItemToInventory(4, 10);
+		Assert.Contains("Player: hat den Server betreten!", Host.log);
+		Assert.Contains("RPC to Server: SetInventorySlot(Player, 0, 4, 10)", Host.log);
+		Assert.Equal(new Vector3(0.5f, 20.5f, 0.5f), Play.Top(0.5f, 0.5f));
+		Assert.Equal(3, Play.Block(Play.Top(0.5f, 0.5f)));
 
-		Chunk chunk = Chunk.chunks[0];
-		chunk.GetComponent<NetworkView>().Receive("SetChunkMap", string.Join("\n", Enumerable.Repeat("1", 16 * 64 * 16)));
+		Assert.Equal(10, Join().Inventory[0].Amount);
+		Application.Quit();
 		Host.Frame();
-		Assert.Equal(1, chunk.map[3, 63, 3]);
+		Assert.Contains("Player: hat den Server verlassen!", Host.log);
 	}
 
 	[Fact]
@@ -146,5 +161,6 @@ public class WorldTests
 		Assert.True(Play.Shows("2"));
 		Material cube = GameObject.Find("Cube").GetComponent<MeshRenderer>().material;
 		Assert.Equal(new Vector2(0.0625f, 0.9375f), cube.GetTextureOffset("_MainTex"));
+		Assert.Equal("Block atlas", cube.mainTexture.name);
 	}
 }

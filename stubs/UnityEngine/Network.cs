@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine: the legacy networking. No server exists here; hosts are listed as a master
-// server would list them, a connection is made at once, sent RPCs are written to the log, and the host
-// can deliver an incoming RPC as a server's message would arrive.
+// Stand-in for the Unity engine: the legacy networking. Hosts are listed as a master server would list them, a
+// connection is made at once, sent RPCs are written to the log and those for the server handed to the server
+// in this process, and an incoming RPC is delivered as a server's message would arrive.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -29,6 +29,8 @@ namespace UnityEngine
 	{
 		public static bool isClient { get; private set; }
 		public static NetworkPlayer player { get { return new NetworkPlayer(); } }
+		// Host API: the game's server in this process; it gets each RPC sent to RPCMode.Server, with the view that sent it.
+		public static Action<NetworkView, string, object[]> server;
 		public static NetworkConnectionError Connect(HostData host)
 		{
 			isClient = true;
@@ -55,6 +57,8 @@ namespace UnityEngine
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
 			Host.log.Add("RPC to " + mode + ": " + name + "(" + string.Join(", ", args) + ")");
+			if (mode == RPCMode.Server && Network.server != null)
+				Network.server(this, name, args);
 		}
 
 		// Host API: an RPC arriving for this view's object, delivered to the [RPC] method of that name.
