@@ -52,6 +52,12 @@ public static class Play
 		FM.currentworldname = name;
 		Host.Load("game");
 		Host.Frame();
+		return Standing();
+	}
+
+	// Runs until the game has loaded and the player stands on the ground.
+	public static PlayerIO Standing()
+	{
 		Until(() => PlayerIO.currentPlayerIO.Loaded && Player.GetComponent<CharacterController>().isGrounded);
 		return PlayerIO.currentPlayerIO;
 	}

@@ -128,8 +128,7 @@ public class WorldTests
 		MasterServer.RequestHostList("GoB-Server");
 		Network.Connect(MasterServer.PollHostList().Last());
 		Host.Run(0.1f);
-		Play.Until(() => PlayerIO.currentPlayerIO.Loaded && Play.Player.GetComponent<CharacterController>().isGrounded);
-		return PlayerIO.currentPlayerIO;
+		return Play.Standing();
 	}
 
 	[Fact]
