@@ -27,7 +27,13 @@ static class Program
 	}
 
 	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
-	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+	static KeyCode Key(string name)
+	{
+		KeyCode key;
+		if (!Enum.TryParse(name, true, out key))
+			Console.WriteLine("unknown key: " + name);
+		return key;
+	}
 
 	static void Do(string line)
 	{

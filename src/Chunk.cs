@@ -64,7 +64,7 @@ public class Chunk : MonoBehaviour
 					{
 						GameObject gras = PlayerIO.currentPlayerIO.GrasMode == 1 ? SpecialBlocks.currentSpecialBlocksManager.Grass2D : SpecialBlocks.currentSpecialBlocksManager.Grass3D;
 						Vector3 pos = transform.position + new Vector3(x, y, z);
-						GameObject grass = (GameObject)Instantiate(gras, pos + new Vector3(0.5f, World.currentworld.brickHeight, 0.5f), Quaternion.identity);
+						GameObject grass = (GameObject)Instantiate(gras, transform.position + new Vector3(x + 0.5f, (y + 1) * World.currentworld.brickHeight, z + 0.5f), Quaternion.identity);
 						grass.name = "Grass " + pos.x + " " + pos.y + " " + pos.z;
 						grass.transform.parent = transform;
 					}

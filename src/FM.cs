@@ -217,7 +217,7 @@ public class FM : MonoBehaviour {
 			bool exists = false;
 			for(int i = 0; i < options.Length; i++)
 			{
-				if(options[i].Contains(OptionName+"="))
+				if(options[i].StartsWith(OptionName+"="))
 				{
 					options[i] = OptionName+"="+Wert;
 					exists = true;
@@ -248,7 +248,7 @@ public class FM : MonoBehaviour {
 			string[] options = File.ReadAllLines(path);
 			for(int i = 0; i < options.Length; i++)
 			{
-				if(options[i].Contains(OptionName+"="))
+				if(options[i].StartsWith(OptionName+"="))
 				{
 					return options[i].Replace(OptionName+"=", string.Empty);
 				}

@@ -95,6 +95,14 @@ public class BlockTests
 		Assert.Null(GameObject.Find(name));
 		Assert.Empty(Object.FindObjectsOfType<ItemChest>());
 		Assert.Equal(new[] { 2, 13 }, Drops().Select(d => d.ItemInfo.ItemId).OrderBy(i => i));
+
+		Host.Load("game");
+		World.currentworld.brickHeight = 0.5f;
+		Host.Frame();
+		Play.Standing();
+		Vector3 top = Play.Top(3, 0);
+		GameObject halfHigh = GameObject.Find("Grass " + (top.x - 0.5f) + " " + (top.y - 0.5f) + " " + (top.z - 0.5f));
+		Assert.Equal((top.y + 0.5f) * 0.5f, halfHigh.transform.position.y);
 	}
 
 	[Fact]
@@ -134,5 +142,14 @@ public class BlockTests
 		Time.deltaTime = 1;
 		Host.Run(600);
 		Assert.Empty(Drops());
+
+		Time.deltaTime = 0.05f;
+		for (int i = 0; i < 24; i++)
+			io.AddItemToInventory(258, 1);
+		Host.sounds.Clear();
+		io.DropItem(1, 1, 0, null, Play.Player.transform.position);
+		Host.Run(3);
+		Assert.Single(Drops());
+		Assert.DoesNotContain(Host.sounds, s => s.Contains("Pick up"));
 	}
 }

@@ -77,7 +77,7 @@ public class InventoryTests
 		Host.Type(0, "");
 		Host.Frame();
 		Host.Click("Set");
-		Assert.Contains(Host.log, l => l.StartsWith("FormatException"));
+		Assert.DoesNotContain(Host.log, l => l.Contains("Exception"));
 		Play.Key(KeyCode.I);
 		Assert.False(Play.Shows("Inventory"));
 	}

@@ -158,6 +158,7 @@ public class MenuTests
 		Assert.True(Network.isClient);
 
 		Play.Menu();
+		MasterServer.RequestHostList("Other game");
 		OpenServerList();
 		Host.Click("Direkt verbinden");
 		Host.Type(0, "localhost:25000");

@@ -99,6 +99,8 @@ public class RuleTests
 		Assert.All(io.Inventory.Skip(3).Take(4), s => Assert.Equal(1, s.Amount));
 		Assert.True(io.AddItemToInventory(1, 18 * 99));
 		Assert.False(io.AddItemToInventory(2, 1));
+		Assert.False(io.AddItemToInventory(4, 88));
+		Assert.Equal(12, io.Inventory[2].Amount);
 
 		Assert.False(io.RemoveItemFromInventory(4, 211));
 		Assert.True(io.InventoryHasItem(4, 210));

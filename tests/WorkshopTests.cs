@@ -93,6 +93,15 @@ public class WorkshopTests
 		Assert.Empty(Object.FindObjectsOfType<ItemChest>());
 		Assert.Empty(Directory.GetFiles(FM.appdatapath + "/Worlds/Welt/Chests"));
 		Assert.Equal(new[] { 2, 13 }, Object.FindObjectsOfType<DroppedItem>().Select(d => d.ItemInfo.ItemId).OrderBy(i => i));
+
+		Chunk chunk = Play.ChunkAt(at);
+		for (int i = 0; i < 3; i++)
+			chunk.SetBrick(13, at + Vector3.up * i);
+		Host.Frame();
+		chunk.SetBrick(0, at + Vector3.up * 2);
+		Host.Run(0.2f);
+		Assert.Equal(2, Directory.GetFiles(FM.appdatapath + "/Worlds/Welt/Chests").Length);
+		Assert.Empty(ItemChest.ItemChestWaiting);
 	}
 
 	[Fact]

@@ -126,6 +126,7 @@ public class WorldTests
 		Play.Menu();
 		FM.SetOption("sight", "3");
 		MasterServer.RequestHostList("GoB-Server");
+		Host.Frame();
 		Network.Connect(MasterServer.PollHostList().Last());
 		Host.Run(0.1f);
 		return Play.Standing();

@@ -166,8 +166,10 @@ namespace UnityEngine
 					objects.Remove(go);
 				return;
 			}
-			Component comp = (Component)obj;
-			if (comp is Transform)
+			Component comp = obj as Component;
+			if (comp == null)
+				obj.destroyed = true;
+			if (comp == null || comp is Transform)
 				return;
 			if (comp is MonoBehaviour)
 				Send((MonoBehaviour)comp, "OnDestroy");

@@ -42,14 +42,17 @@ namespace UnityEngine
 
 	public static class MasterServer
 	{
-		static List<HostData> hosts = new List<HostData>(), received = new List<HostData>();
+		static List<HostData> hosts = new List<HostData>(), received = new List<HostData>(), answer = new List<HostData>();
+		static int requested;
 		// Lists a host on this machine, as a server program would register itself.
 		public static void RegisterHost(string gameTypeName, string gameName, string comment)
 		{
 			hosts.Add(new HostData { gameType = gameTypeName, gameName = gameName, comment = comment, connectedPlayers = 1, playerLimit = 33, port = 25000, ip = new string[] { Network.player.ipAddress } });
 		}
-		public static void RequestHostList(string gameTypeName) { received = hosts.FindAll(h => h.gameType == gameTypeName); }
-		public static HostData[] PollHostList() { return received.ToArray(); }
+		// The list asked for arrives in the next frame; until then the last one received is polled.
+		public static void RequestHostList(string gameTypeName) { Arrive(); answer = hosts.FindAll(h => h.gameType == gameTypeName); requested = Host.frame; }
+		public static HostData[] PollHostList() { Arrive(); return received.ToArray(); }
+		static void Arrive() { if (Host.frame > requested) received = answer; }
 	}
 
 	public class NetworkView : Behaviour

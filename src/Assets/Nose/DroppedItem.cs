@@ -165,13 +165,16 @@ public class DroppedItem : MonoBehaviour
 					if (Vector3.Distance(transform.position, Player.transform.position) <= 1.5f)
 					{
 						int amount = 0;
-						PlayerIO.currentPlayerIO.GetComponent<AudioSource>().PlayOneShot(PlayerIO.currentPlayerIO.GameSounds[1].File);
 						for (int i = 0; i < ItemInfo.Amount; i++)
 						{
 							if (PlayerIO.currentPlayerIO.AddItemToInventory(ItemInfo.ItemId, 1))
 							{
 								amount++;
 							}
+						}
+						if (amount > 0)
+						{
+							PlayerIO.currentPlayerIO.GetComponent<AudioSource>().PlayOneShot(PlayerIO.currentPlayerIO.GameSounds[1].File);
 						}
 
 						if (amount == ItemInfo.Amount)

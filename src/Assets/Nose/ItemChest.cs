@@ -44,6 +44,12 @@ public class ItemChest : MonoBehaviour
 		{
 			allItemChests.Remove(this);
 		}
+		bool loading = ItemChestWaiting.Count > 0 && ItemChestWaiting[0] == this;
+		ItemChestWaiting.Remove(this);
+		if (loading && ItemChestWaiting.Count > 0)
+		{
+			ItemChestWaiting[0].StartCoroutine(ItemChestWaiting[0].Fist_Load());
+		}
 	}
 	public IEnumerator Load_Chest_Objects()
 	{
@@ -106,7 +112,7 @@ public class ItemChest : MonoBehaviour
 		ItemChestWaiting.Remove(this);
 		if (ItemChestWaiting.Count > 0)
 		{
-			StartCoroutine(ItemChestWaiting[0].Fist_Load());
+			ItemChestWaiting[0].StartCoroutine(ItemChestWaiting[0].Fist_Load());
 		}
 	}
 

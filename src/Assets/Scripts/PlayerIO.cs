@@ -265,6 +265,11 @@ public class PlayerIO : MonoBehaviour {
                             Inventory[selectedSlot].ItemId = 0;
                         }
                     }
+                    if (Network.isClient) {
+                        SendInventoryToServer();
+                    } else {
+                        FM.saveInventory(Inventory, FM.currentworldname);
+                    }
                 }
             } else if (Input.GetKeyDown(KeyCode.F12)) {
                 FM.TakeScreenshot();
@@ -306,8 +311,8 @@ public class PlayerIO : MonoBehaviour {
                                         if (stacktype != ItemDefine.ItemType.Werkzeug && stacktype != ItemDefine.ItemType.Waffe && stacktype != ItemDefine.ItemType.Vehicle) { //Werkzeuge, Waffen und Fahrzeuge kann man nicht stacken
                                             if (Inventory[MouseOverSlot].Amount + Inventory[ItemInHandSlot].Amount > MaxStackSize) {
                                                 Inventory[MouseOverSlot].Amount += Inventory[ItemInHandSlot].Amount;
-                                                Inventory[ItemInHandSlot].Amount = Inventory[MouseOverSlot].Amount - 99;
-                                                Inventory[MouseOverSlot].Amount = 99;
+                                                Inventory[ItemInHandSlot].Amount = Inventory[MouseOverSlot].Amount - MaxStackSize;
+                                                Inventory[MouseOverSlot].Amount = MaxStackSize;
                                             } else {
                                                 Inventory[MouseOverSlot].Amount += Inventory[ItemInHandSlot].Amount;
                                                 Inventory[ItemInHandSlot].ItemId = 0;
@@ -553,6 +558,11 @@ public class PlayerIO : MonoBehaviour {
                             if (hit.transform.GetComponent<ItemChest>() != null) {
                                 if (selectedSlot != -1 && Inventory[selectedSlot].ItemId != 0 && hit.transform.GetComponent<ItemChest>().AddItem(Inventory[selectedSlot])) {
                                     Inventory[selectedSlot] = new ItemStack();
+                                    if (Network.isClient) {
+                                        SendInventoryToServer();
+                                    } else {
+                                        FM.saveInventory(Inventory, FM.currentworldname);
+                                    }
                                 }
                             } else if (hit.transform.GetComponent<Sign>() != null) {
                                 EditingSignData = hit.transform.GetComponent<Sign>();
@@ -594,8 +604,8 @@ public class PlayerIO : MonoBehaviour {
                                 Inventory[selectedSlot].Amount -= 1;
                                 if (Inventory[selectedSlot].Amount == 0) {
                                     Inventory[selectedSlot].ItemId = 0;
-                                    GetComponent<AudioSource>().PlayOneShot(GameSounds[0].File);
                                 }
+                                GetComponent<AudioSource>().PlayOneShot(GameSounds[0].File);
                             }
                             if (Network.isClient) {
                                 SendInventoryToServer();
@@ -677,6 +687,7 @@ public class PlayerIO : MonoBehaviour {
             bg.Apply();
 
             GUI.DrawTexture(new Rect(Screen.width / 12 - 5, Screen.height / 8 * 4 - Screen.width / 24 - 5, Screen.width / 12 * 10 + 10, Screen.width / 12 + 10), bg);
+            Destroy(bg);
 
             ConvertPercent /= 10;
 
@@ -724,7 +735,10 @@ public class PlayerIO : MonoBehaviour {
                         showinventory = false;
                         IsFreeCam = true;
                     } else {
-                        AddItemToInventory(int.Parse(itemid), int.Parse(itemamount));
+                        int id, amount;
+                        if (int.TryParse(itemid, out id) && int.TryParse(itemamount, out amount) && id > 0 && id <= Items.Length) {
+                            AddItemToInventory(id, amount);
+                        }
                     }
                 }
 
@@ -1012,6 +1026,17 @@ public class PlayerIO : MonoBehaviour {
             int maxStack = MaxStackSize;
             if (Items[itemid - 1].ItemTyp == ItemDefine.ItemType.Waffe || Items[itemid - 1].ItemTyp == ItemDefine.ItemType.Vehicle || Items[itemid - 1].ItemTyp == ItemDefine.ItemType.Werkzeug) {
                 maxStack = 1;
+            }
+            int room = 0;
+            for (int i = 0; i < Inventory.Length; i++) {
+                if (Inventory[i].ItemId == itemid) {
+                    room += maxStack - Inventory[i].Amount;
+                } else if (Inventory[i].ItemId <= 0) {
+                    room += maxStack;
+                }
+            }
+            if (room < amount) {
+                return false;
             }
             for (int i = 0; i < Inventory.Length; i++) {
                 if (Inventory[i].ItemId == itemid) {

@@ -524,6 +524,7 @@ public class MainMenu : MonoBehaviour {
                     if (GUI.Button(new Rect(Screen.width / 5 * 2, 0, Screen.width / 5, Screen.height / 15), "Direkt verbinden", tabstyle))
                     {
                         listid = 6;
+                        MasterServer.RequestHostList("GoB-Server");
                     }
                     if (listid == 4 || listid == 5)
                     {
