@@ -708,7 +708,7 @@ public class PlayerIO : MonoBehaviour {
 
                 inventoryPos = GUI.Window(0, inventoryPos, DrawInventory, Language.GetText("inventory_title"), InventoryDesign);
 
-                MaxInventoryBorder = (int)Mathf.RoundToInt(inventoryPos.width);
+                MaxInventoryBorder = Mathf.RoundToInt(inventoryPos.width);
 
                 if (inventoryPos.x >= Screen.width - MaxInventoryBorder) {
                     inventoryPos.x = Screen.width - MaxInventoryBorder;
@@ -754,7 +754,7 @@ public class PlayerIO : MonoBehaviour {
                             MouseOverSlot = i;
                             if (Inventory[i].ItemId != 0) {
                                 displayiteminfoid = Inventory[i].ItemId - 1;
-                                GUI.Window(2, new Rect(mousearraypos.x, mousearraypos.y, Screen.height / 4, (Screen.height / 20)), DrawItemInfo, "" + Items[Inventory[i].ItemId - 1].ItemName + " x" + Inventory[i].Amount, ItemInfoBoxDesign);
+                                GUI.Window(2, new Rect(mousearraypos.x, mousearraypos.y, Screen.height / 4, (Screen.height / 20)), DrawItemInfo, Items[Inventory[i].ItemId - 1].ItemName + " x" + Inventory[i].Amount, ItemInfoBoxDesign);
                             }
                             GUI.Window(1, slot, CursorInInv, "", SelectedSlotDesign);
                         }
@@ -857,8 +857,7 @@ public class PlayerIO : MonoBehaviour {
                         GUI.DrawTexture(invrect, InventoryBottom);
 
                         for (int i = 0; i < 5; i++) {
-                            int il = i;
-                            Rect invtexture = new Rect(invrect.x + ((invrect.width / 25) + (invrect.width / 5) * il), invrect.y + (invrect.height / 5), invrect.width / 8, ((invrect.height / 8) * 5));
+                            Rect invtexture = new Rect(invrect.x + ((invrect.width / 25) + (invrect.width / 5) * i), invrect.y + (invrect.height / 5), invrect.width / 8, ((invrect.height / 8) * 5));
 
                             if (Inventory[i].Amount != 0 && Inventory[i].ItemId != 0) {
                                 Vector2 TextureNumbers = new Vector2(0.0625f, 0.0625f);
@@ -889,7 +888,7 @@ public class PlayerIO : MonoBehaviour {
                                     }
                                 }
                             }
-                            if (il == selectedSlot) {
+                            if (i == selectedSlot) {
                                 GUI.Window(1, invtexture, CursorInInv, "", SelectedSlotDesign);
                             }
                         }
@@ -941,11 +940,10 @@ public class PlayerIO : MonoBehaviour {
     }
 
     void DrawItemInfo(int id) {
-        int itemsdisplayid = displayiteminfoid;
         string infos = "";
 
-        if (Items[itemsdisplayid].ItemTyp == ItemDefine.ItemType.Waffe) {
-            infos += "" + Language.GetText("weapon_damage") + ": " + Items[itemsdisplayid].AngriffsSchaden;
+        if (Items[displayiteminfoid].ItemTyp == ItemDefine.ItemType.Waffe) {
+            infos += Language.GetText("weapon_damage") + ": " + Items[displayiteminfoid].AngriffsSchaden;
         }
 
         GUI.Label(new Rect(3, 15, Screen.height / 4, Screen.height / 4), infos);
