@@ -20,7 +20,7 @@ public class ItemChest : MonoBehaviour
 		{
 			if (ItemChestWaiting[0] == this)
 			{
-				StartCoroutine(Fist_Load());
+				StartCoroutine(First_Load());
 			}
 		}
 	}
@@ -48,7 +48,7 @@ public class ItemChest : MonoBehaviour
 		ItemChestWaiting.Remove(this);
 		if (loading && ItemChestWaiting.Count > 0)
 		{
-			ItemChestWaiting[0].StartCoroutine(ItemChestWaiting[0].Fist_Load());
+			ItemChestWaiting[0].StartCoroutine(ItemChestWaiting[0].First_Load());
 		}
 	}
 	public IEnumerator Load_Chest_Objects()
@@ -93,7 +93,7 @@ public class ItemChest : MonoBehaviour
 			i++;
 		}
 	}
-	public IEnumerator Fist_Load()
+	public IEnumerator First_Load()
 	{
 		if (FM.Exists_Chest(this, FM.currentworldname))
 		{
@@ -112,7 +112,7 @@ public class ItemChest : MonoBehaviour
 		ItemChestWaiting.Remove(this);
 		if (ItemChestWaiting.Count > 0)
 		{
-			ItemChestWaiting[0].StartCoroutine(ItemChestWaiting[0].Fist_Load());
+			ItemChestWaiting[0].StartCoroutine(ItemChestWaiting[0].First_Load());
 		}
 	}
 
